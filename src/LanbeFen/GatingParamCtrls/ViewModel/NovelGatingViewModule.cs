@@ -1,5 +1,5 @@
 using NovelBaseDataContext;
-using LanbeFen.MainParamCtrls.Services;
+using NovelSPECTAcqDefine;
 using LanbeFen.MainParamCtrls.Utils.NovelRules;
 using System;
 using System.Collections.Generic;
@@ -46,6 +46,8 @@ namespace LanbeFen.GatingParamCtrls.ViewModel
         /// </summary>
         public void BandeGatedFrameType()
         {
+            ScanNumbers.Add(new ScanNumber { Name = "8", Value = 8 });
+            ScanNumbers.Add(new ScanNumber { Name = "16", Value = 16 });
         }
 
         /// <summary>
@@ -53,7 +55,18 @@ namespace LanbeFen.GatingParamCtrls.ViewModel
         /// </summary>
         public void BandeTimeFramtType()
         {
-            
+            // The order is the index order of GatingParamControl's ScanTypeCombobox.
+            foreach (NovelGatedParam.GatedTimeFrameType type in new[]
+            {
+                NovelGatedParam.GatedTimeFrameType.REST,
+                NovelGatedParam.GatedTimeFrameType.ALL_HEART_BEAT,
+                NovelGatedParam.GatedTimeFrameType.HEART_BEAT_INTERVAL,
+                NovelGatedParam.GatedTimeFrameType.TIME_INTERVAL_REST,
+                NovelGatedParam.GatedTimeFrameType.TIME_INTERVAL_HEART_BEAT
+            })
+            {
+                EdatescanNumbers.Add(new ScanNumber { Name = GetEnumDesc(type), Value = type });
+            }
         }
 
         /// <summary>

@@ -296,6 +296,38 @@ namespace LanbeFen.MainParamCtrls.Models
             return true;
         }
 
+        /// <summary>
+        /// Loads a record back: the flags, the unit and then the time in that unit, the count, the
+        /// detector, the energy sets of the detector's energy session and the chosen set.
+        /// </summary>
+        public bool SetParams(NovelStaticScanStopCriteria staticScanStopCriterianParam, NovelDetectorImaging detectorImageParam)
+        {
+            if (staticScanStopCriterianParam != null)
+            {
+                IsTimeEnable = staticScanStopCriterianParam.bStopOnTime;
+                IsCountEnable = staticScanStopCriterianParam.bStopByCounts;
+                StopDateUnit = staticScanStopCriterianParam.ndateUnit.ToString();
+                StopTime = TimeConvertToView(StopDateUnit, staticScanStopCriterianParam.nTotalTime.ToString()).ToString();
+                StopCount = staticScanStopCriterianParam.nTotalKCounts;
+                UpdateDetectorDataSource((int)staticScanStopCriterianParam.eReachOnDetector);
+
+                if (detectorImageParam != null && !string.IsNullOrEmpty(detectorImageParam.strEnergySession))
+                {
+                    EnergySession energySetSession = NovelSPECTAcqConfig.Instance.GetEnergySession(detectorImageParam.strEnergySession);
+                    if (energySetSession != null)
+                    {
+                        UpDateSource(new ObservableCollection<EnergySet>(energySetSession.vecEnergySets));
+                    }
+                }
+                if (!string.IsNullOrEmpty(staticScanStopCriterianParam.strReachOnEnergySet))
+                {
+                    Energcy = staticScanStopCriterianParam.strReachOnEnergySet;
+                }
+            }
+
+            return true;
+        }
+
         public void UpDateSource(ObservableCollection<EnergySet> energySets)
         {
             EnergySetDataSource = energySets;
@@ -356,9 +388,9 @@ namespace LanbeFen.MainParamCtrls.Models
         /// </summary>
         /// <param name="dateUnit">Page param</param>
         /// <param name="timeValue">Page view value</param>
-        private int TimeConvertToView(string dateUnit, string timeValue)
+        private double TimeConvertToView(string dateUnit, string timeValue)
         {
-            int value = 0;
+            double value = 0;
 
             if (!string.IsNullOrEmpty(timeValue))
             {
@@ -377,7 +409,8 @@ namespace LanbeFen.MainParamCtrls.Models
                         break;
 
                     case "3":
-                        value = Convert.ToInt32(timeValue) / 3600000;
+                        // Hours keep their fraction, as TimeConvertToServer writes it.
+                        value = Convert.ToDouble(timeValue) / 3600000;
                         break;
                     default:
                         break;
