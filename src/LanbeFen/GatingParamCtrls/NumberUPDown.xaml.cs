@@ -17,7 +17,7 @@ namespace LanbeFen.GatingParamCtrls
         /// </summary>
         public static readonly DependencyProperty NumTextValueProperty =
             DependencyProperty.Register("NumTextValue", typeof(double), typeof(NumberUPDown),
-            new PropertyMetadata(null));
+            new PropertyMetadata(0.0));
 
         /// <summary>
         /// Initializes a new instance of the <see cref="NumberUPDown"/> class.

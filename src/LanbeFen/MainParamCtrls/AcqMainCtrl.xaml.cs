@@ -10,9 +10,7 @@ using NovelLogManagement;
 using NovelUILib;
 using NovelProtocolInterface;
 using NovelBusInterface;
-using NovelBusMessageDefine;
 using NovelMedicalInterface;
-using NovelGeneralActivity;
 using NovelSPECTAcqDefine;
 using NovelSPECTScanTOMOAcqActivity.Controls;
 

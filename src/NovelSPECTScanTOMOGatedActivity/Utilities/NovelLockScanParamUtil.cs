@@ -194,6 +194,10 @@ namespace NovelSPECTScanTOMOGatedActivity.Utilities
             //NScanSpeedWB(Table Speed)
             lockParam.StropCriteria.NTableScanSpeedWB = Convert.ToInt32(dataContext.ScanSpeed) * 10;
 
+            if (lockParam.ScanLocationParam == null)
+            {
+                lockParam.ScanLocationParam = new NmScanLocationParam();
+            }
             lockParam.ScanLocationParam.NPatientOrienType = Convert.ToInt64(dataContext.PatientOrientation);
             lockParam.ScanLocationParam.NPatientPosType = Convert.ToInt64(dataContext.PatientPosition);
 

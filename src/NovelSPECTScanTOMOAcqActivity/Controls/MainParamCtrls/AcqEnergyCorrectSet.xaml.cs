@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using ImageController.GatedHandlers;
-using NovelSPECTScanTOMOAcqActivity.Models;
 using NovelSPECTAcqDefine;
 using NovelSPECTScanGeneralControl;
-using Novel.Globals;
 
 namespace NovelSPECTScanTOMOAcqActivity.Controls.MainParamCtrls
 {

@@ -1,13 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using NovelSPECTScanTOMOAcqActivity.Models;
-using NovelSPECTScanImageController;
 using NovelSPECTAcqDefine;
-using Novel.Globals;
 using NovelSPECTScanGeneralControl;
-using Novel.NovelEvent;
 using NovelMedicalInterface;
-using ImageController.HelperClass;
 
 namespace NovelSPECTScanTOMOAcqActivity.Controls.MainParamCtrls
 {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using NovelSPECTAcqDefine;
-using NovelSPECTScanImageController;
-using NovelSPECTScanTOMOAcqActivity.Models;
 
 namespace NovelSPECTScanTOMOAcqActivity.Controls.MainParamCtrls
 {

@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using NovelSPECTAcqDefine;
-using NovelSPECTScanImageController;
-using NovelSPECTScanTOMOAcqActivity.Models;
-using Novel.HelperClass;
-using Novel.Globals;
 
 namespace NovelSPECTScanTOMOAcqActivity.Controls.MainParamCtrls
 {

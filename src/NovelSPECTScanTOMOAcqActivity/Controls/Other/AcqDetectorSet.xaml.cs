@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using NovelSPECTScanTOMOAcqActivity.Models;
-using NovelSPECTScanImageController;
 
 namespace NovelSPECTScanTOMOAcqActivity.Controls.Other
 {

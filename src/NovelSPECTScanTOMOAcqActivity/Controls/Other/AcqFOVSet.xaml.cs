@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using NovelSPECTScanTOMOAcqActivity.Models;
-using NovelSPECTScanImageController;
-using Novel.Globals;
 namespace NovelSPECTScanTOMOAcqActivity.Controls.Other
 {
     /// <summary>
