@@ -85,7 +85,7 @@ namespace NovelDBDefine.ScanDB
 
 namespace NovelLogManagement
 {
-    public enum Log4NetLevel { Debug, Info, Error, ERROR }
+    public enum Log4NetLevel { Debug, Error, ERROR }
 
     public static class NovelLog
     {

@@ -18,10 +18,8 @@ namespace NovelImageObjectNS
 
         public NovelInstance(string uid, object source)
         {
-            UID = uid;
         }
 
-        public string UID { get; }
         public int Width { get; private set; }
         public int Height { get; private set; }
         public double[] PixelSpacing { get; private set; }

@@ -131,7 +131,7 @@ namespace NovelSPECTAcqDefine
             {
                 return null;
             }
-            EnergySession session = new EnergySession { strSessionName = sessionName };
+            EnergySession session = new EnergySession();
             session.vecEnergySets.AddRange(found.Elements("EnergySet").Select(e => new EnergySet { strEnergySetName = (string)e.Attribute("Name") }));
             return session;
         }

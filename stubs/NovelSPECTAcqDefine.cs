@@ -34,7 +34,6 @@ namespace NovelSPECTAcqDefine
 
     public class EnergySession
     {
-        public string strSessionName;
         public List<EnergySet> vecEnergySets = new List<EnergySet>();
     }
 
