@@ -62,22 +62,19 @@ namespace NovelSPECTScanImageControllerNS
     {
         private readonly List<object> ctScopeTags = new List<object>();
         private readonly Dictionary<object, double[]> ctScopes = new Dictionary<object, double[]>();
-        private double spectStart;
-        private double spectEnd;
 
         public NovelSPECTScanImageController(NovelInstance image)
         {
             drawingObject = image;
         }
 
-        public int SPECTScanScopeCount { get; set; }
+        /// <summary>No SPECT scope is drawn on a stand-in scout.</summary>
+        public int SPECTScanScopeCount => 0;
 
         public int CTScanScopeCount => ctScopeTags.Count;
 
         public void GetSPECTScanScopeInBedScale(ref double start, ref double end)
         {
-            start = spectStart;
-            end = spectEnd;
         }
 
         public object GetCTScanScopeTag(int index)
