@@ -248,7 +248,7 @@ namespace NovelComplexAcqActivity
 
         /// <summary>
         /// The widget's buttons: a command registered in _ScanCommandActions runs its action;
-        /// the lock, start, stop and complete commands run their hooks.
+        /// the lock, start, stop and complete commands and the CT page's commands run their hooks.
         /// </summary>
         public virtual void OnSPECTScanCommand(string strCommand, object data)
         {
@@ -273,6 +273,15 @@ namespace NovelComplexAcqActivity
                     break;
                 case "CompleteAcqCommand":
                     OnCompleteAcqCommand();
+                    break;
+                case "CTConfirmCommand":
+                    OnCTConfirmCommand();
+                    break;
+                case "ExitCTModeCommand":
+                    ExitCTMode();
+                    break;
+                case "CTCompletedScanCommand":
+                    OnCTCompletedScanCommand();
                     break;
             }
         }

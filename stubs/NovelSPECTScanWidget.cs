@@ -98,7 +98,7 @@ namespace NovelSPECTScanGeneralControl
 
     public class NovelSPECTScanWidget : UserControl
     {
-        private readonly List<NovelSPECTScanImagePanel> imagePanels = new List<NovelSPECTScanImagePanel> { new NovelSPECTScanImagePanel() };
+        private readonly List<NovelSPECTScanImagePanel> imagePanels = new List<NovelSPECTScanImagePanel>();
         private readonly NovelCTImagePanel ctImagePanel = new NovelCTImagePanel();
 
         public bool CTMode { get; set; }
@@ -107,9 +107,18 @@ namespace NovelSPECTScanGeneralControl
 
         public int CurrentPositionPageIndex { get; private set; }
 
+        /// <summary>The image panel of one energy set, made when first asked.</summary>
         public NovelSPECTScanImagePanel GetSPECTScanImagePanelAt(int index)
         {
-            return index < imagePanels.Count ? imagePanels[index] : null;
+            if (index < 0)
+            {
+                return null;
+            }
+            while (imagePanels.Count <= index)
+            {
+                imagePanels.Add(new NovelSPECTScanImagePanel());
+            }
+            return imagePanels[index];
         }
 
         public NovelCTImagePanel GetCTImagePanel()
