@@ -14,6 +14,7 @@ namespace NovelSPECTScanTOMOGatedActivity.Tests
             model.StopTime = "0.5";
             model.StopCount = 600;
             model.Detector = "1";
+            model.Energcy = "Tl201_167keV";
             NovelStaticScanStopCriteria criteria = new NovelGatedTomoScanStopCriteria();
             NovelDetectorImaging detector = new NovelDetectorImaging { strEnergySession = "Tl201" };
 
@@ -24,7 +25,7 @@ namespace NovelSPECTScanTOMOGatedActivity.Tests
             Assert.Equal(600, criteria.nTotalKCounts);
             Assert.Equal(NovelStaticScanStopCriteria.CountsReachOnDetectorType.Detector2, criteria.eReachOnDetector);
             Assert.Equal(new[] { "1" }, model.DetectorDataSource.Select(d => d.Value));
-            Assert.Equal("Tl201_70keV", criteria.strReachOnEnergySet);
+            Assert.Equal("Tl201_167keV", criteria.strReachOnEnergySet);
         }
 
         [Fact]
@@ -57,6 +58,7 @@ namespace NovelSPECTScanTOMOGatedActivity.Tests
         [Theory]
         [InlineData("0", "0", null)]
         [InlineData("1", "1441", null)]
+        [InlineData("1", "0.5", null)]
         [InlineData("2", "499", null)]
         [InlineData("3", "0.05", null)]
         [InlineData("3", "24", "24")]

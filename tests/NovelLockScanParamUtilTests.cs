@@ -29,7 +29,7 @@ namespace NovelSPECTScanTOMOGatedActivity.Tests
         [Fact]
         public void BuildsTheScanMessageFromTheSharedValues()
         {
-            Context(true, true, 1, 100);
+            Context(true, true, 1, 100).ScanSpeed = 2.5;
 
             NmScanEntireProtoParam message = new NovelLockScanParamUtil().GetLockScanParmWithShowParam();
 
@@ -42,6 +42,8 @@ namespace NovelSPECTScanTOMOGatedActivity.Tests
             // Length 1000 and overlap 50 of the settings over 400 - 50 fit in exactly three FOVs.
             Assert.Equal(3, message.StropCriteria.NNumberOfFOVWB);
             Assert.Equal(50, message.StropCriteria.NOverlapPixels4FOVs);
+            // One decimal survives the scaling by ten.
+            Assert.Equal(25, message.StropCriteria.NTableScanSpeedWB);
             Assert.Equal(2, message.ScanLocationParam.NPatientOrienType);
             Assert.Equal(3, message.ScanLocationParam.NPatientPosType);
             Assert.Equal(1, message.ScanLocationParam.NDetectorMode);

@@ -352,10 +352,9 @@ namespace LanbeFen.GatingParamCtrls
 
             if (AutoTrack.IsChecked.Value)
             {
-                if (PeakTrack.IsChecked.Value)
+                // An empty box moves no strip, as the save above skips empty text.
+                if (PeakTrack.IsChecked.Value && txtPeakTrack.Text != "")
                 {
-                    // int.Parse throws on an empty box here, although the save above skips empty
-                    // text.
                     int v = int.Parse(txtPeakTrack.Text);
                     // Same percentage rule as for the average, e.g. 1000 with 20 gives 800 to
                     // 1200.
@@ -365,7 +364,7 @@ namespace LanbeFen.GatingParamCtrls
                     barHeartChar.StripMin = min;
                     barHeartChar.StripMax = max;
                 }
-                if (HeartRate.IsChecked.Value)
+                if (HeartRate.IsChecked.Value && txtHeartRate.Text != "")
                 {
                     int v = int.Parse(txtHeartRate.Text);
                     double min = v - v * (acceptedwin / 100);

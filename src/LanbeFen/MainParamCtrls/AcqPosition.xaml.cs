@@ -68,7 +68,7 @@ namespace LanbeFen.MainParamCtrls
                 SideViewControl.ScanPositionOverlap = acqMain.AcqFOVSet.FovOverLap;
                 // The start position is scaled by 10 before display, so a start of 12.5 gives 125.
                 SideViewControl.ScanStartPosition = Convert.ToDouble(acqMain.AcqPositionModel.StartTablePosition) * 10;
-                SideViewControl.ScanPositionCount = acqMain.AcqFOVSet.FovNum = 1;
+                SideViewControl.ScanPositionCount = acqMain.AcqFOVSet.FovNum;
                 // ScanByTableIn is true only when AcqScanDirection is 0, and any other value sets
                 // it false.
                 SideViewControl.ScanByTableIn = acqMain.AcqFOVSet.AcqScanDirection == 0;

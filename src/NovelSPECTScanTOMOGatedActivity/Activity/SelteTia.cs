@@ -745,7 +745,7 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
         protected void ConfigAcqParam()
         {
             if (SPECTScanParam.detectorImageParam == null) SPECTScanParam.detectorImageParam = new NovelDetectorImaging();
-            if (SPECTScanParam.tomoStopCriteria == null) SPECTScanParam.tomoStopCriteria = new NovelTomoScanStopCriteria();
+            if (SPECTScanParam.tomoStopCriteria == null) SPECTScanParam.tomoStopCriteria = new NovelGatedTomoScanStopCriteria();
             if (SPECTScanParam.genenralScanParam == null) SPECTScanParam.genenralScanParam = new NovelGeneralScanParam();
             if (SPECTScanParam.locationScanParam == null) SPECTScanParam.locationScanParam = new NovelScanLocationParam();
 
@@ -1166,7 +1166,7 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
                     {
                         this._SPECTScanWidget.CTMode = false;
                         base.OnLockAcqParamCommand();
-                        // IsAutoLock is cleared only on this branch.
+                        // IsAutoLock is cleared here and again when the auto lock returns.
                         this.IsAutoLock = false;
                     }
                 }
@@ -1215,6 +1215,7 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
             // the prompt.
             this.IsAutoLock = true;
             this.OnLockAcqParamCommand();
+            this.IsAutoLock = false;
         }
 
         /// <summary>
@@ -1390,7 +1391,7 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
             // 解决断层门控不复位问题
             if (NMLocation != null)
             {
-                this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.StartTablePosition = NMLocation.StartBedScale.ToString();
+                this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.StartTablePosition = ((double)NMLocation.StartBedScale / 10).ToString("f1");
                 this.mainScanParamGateCtrl.GatedAcqMain.AcqFOVSet.FovNum = NMLocation.BedNumber;
             }
         }

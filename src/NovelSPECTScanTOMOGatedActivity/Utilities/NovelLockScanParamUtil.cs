@@ -189,10 +189,10 @@ namespace NovelSPECTScanTOMOGatedActivity.Utilities
                 lockParam.StropCriteria = new NmScanStopCriteria();
             }
             //NStartScanWB,NScanSpeedWB(Table Speed) NStopScanWB(Scan Range) 保存小数点1位，统一*10.
-            lockParam.StropCriteria.NStartScanWB = Convert.ToInt32(dataContext.StartScanWB) * 10;
-            lockParam.StropCriteria.NStopScanWB = Convert.ToInt32(dataContext.StopScanWB) * 10;
+            lockParam.StropCriteria.NStartScanWB = Convert.ToInt32(dataContext.StartScanWB * 10);
+            lockParam.StropCriteria.NStopScanWB = Convert.ToInt32(dataContext.StopScanWB * 10);
             //NScanSpeedWB(Table Speed)
-            lockParam.StropCriteria.NTableScanSpeedWB = Convert.ToInt32(dataContext.ScanSpeed) * 10;
+            lockParam.StropCriteria.NTableScanSpeedWB = Convert.ToInt32(dataContext.ScanSpeed * 10);
 
             if (lockParam.ScanLocationParam == null)
             {
@@ -214,8 +214,8 @@ namespace NovelSPECTScanTOMOGatedActivity.Utilities
                 lockParam.StropCriteria.NScanMode = Convert.ToInt32(WholeBodyScanMode.WBSMStepAndShoot);
             }
 
-            lockParam.StropCriteria.NStartScanWB = Convert.ToInt32(dataContext.StartScanWB) * 10;
-            lockParam.StropCriteria.NStopScanWB = Convert.ToInt32(dataContext.StopScanWB) * 10;
+            lockParam.StropCriteria.NStartScanWB = Convert.ToInt32(dataContext.StartScanWB * 10);
+            lockParam.StropCriteria.NStopScanWB = Convert.ToInt32(dataContext.StopScanWB * 10);
             // The absolute difference makes the scan length independent of whether start is above
             // or below stop.
             long Scanlength = Math.Abs(lockParam.StropCriteria.NStartScanWB - lockParam.StropCriteria.NStopScanWB);

@@ -42,9 +42,9 @@ namespace LanbeFen.GatingParamCtrls.Convertor
                 return null;
             }
 
-            // Only the first '.' and the first '0' are checked. "1." and "10" are held back, while
-            // "100" and "1.5" go on to parse.
-            if (str.IndexOf('.') != str.Length - 1 && str.IndexOf('0') != str.Length - 1)
+            // Text still being typed is held back: "1." and a decimal ending in zero such as "1.0".
+            // Whole numbers such as "10" and "0" go on to parse.
+            if (str.IndexOf('.') != str.Length - 1 && !(str.Contains(".") && str.EndsWith("0")))
             {
                 decimal result;
                 if (!decimal.TryParse(str, out result))

@@ -11,12 +11,11 @@ namespace LanbeFen.MainParamCtrls.Command
     {
         private Action<object> m_excute;
         private Predicate<object> m_canExcute;
-        public event EventHandler CanExecuteChanged;
         /// <summary>
-        /// WPF reads only CanExecuteChanged; this separately spelled event forwards to
-        /// CommandManager.RequerySuggested, so re-query goes through the command manager.
+        /// Forwards to CommandManager.RequerySuggested, so bound controls re-query CanExecute
+        /// through the command manager.
         /// </summary>
-        public event EventHandler CanExcuteChanged
+        public event EventHandler CanExecuteChanged
         {
             add { CommandManager.RequerySuggested += value; }
 

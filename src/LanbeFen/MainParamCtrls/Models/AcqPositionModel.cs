@@ -407,7 +407,7 @@ namespace LanbeFen.MainParamCtrls.Models
 
             if (PatientOrientationType != null)
             {
-                // The codes 0 to 5 are indexes into the UI list, not enum values. They must stay
+                // The codes 0 to 6 are indexes into the UI list, not enum values. They must stay
                 // in step with the mapping in SetParams.
                 switch (Convert.ToInt32(PatientOrientationType))
                 {
@@ -428,6 +428,9 @@ namespace LanbeFen.MainParamCtrls.Models
                         break;
                     case 5:
                         StaticScanStopCriteria.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HFP;
+                        break;
+                    case 6:
+                        StaticScanStopCriteria.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HFS;
                         break;
                     default:
                         break;
@@ -455,6 +458,9 @@ namespace LanbeFen.MainParamCtrls.Models
                         break;
                     case 5:
                         StaticScanStopCriteria.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.HFL;
+                        break;
+                    case 6:
+                        StaticScanStopCriteria.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.HFR;
                         break;
                     default:
                         break;
@@ -508,8 +514,6 @@ namespace LanbeFen.MainParamCtrls.Models
                 case NovelScanLocationParam.NovelPatientPositionType.HFL:
                     PatientPositionType = "5";
                     break;
-                // HFR maps to "6", but GetParams has no case for 6, so HFR does not go back into
-                // the parameter.
                 case NovelScanLocationParam.NovelPatientPositionType.HFR:
                     PatientPositionType = "6";
                     break;
@@ -539,7 +543,6 @@ namespace LanbeFen.MainParamCtrls.Models
                 case NovelScanLocationParam.NovelPatientOrientationType.HFP:
                     PatientOrientationType = "5";
                     break;
-                // HFS maps to "6", which GetParams does not map back either.
                 case NovelScanLocationParam.NovelPatientOrientationType.HFS:
                     PatientOrientationType = "6";
                     break;

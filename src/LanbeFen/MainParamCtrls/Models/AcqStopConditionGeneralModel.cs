@@ -186,8 +186,8 @@ namespace LanbeFen.MainParamCtrls.Models
         /// result in stopTime and returns the converted value through vl. Every unit is capped at
         /// 86,400,000 ms, which is 24 hours. Seconds must be at least 1, minutes at least 1, counts
         /// at least 500, and hours at least 0.1. For example "0.5" hours is 1,800,000 ms and is
-        /// accepted. Units 0 to 2 use Convert.ToInt32 and throw on decimal or non-numeric text. An
-        /// empty val or an unknown unit returns null.
+        /// accepted. Units 0 to 2 take whole numbers only, so decimal or non-numeric text returns
+        /// null. An empty val or an unknown unit returns null.
         /// </summary>
         public string VerificationInput(string stopDateUnit,string val,out double vl)
         {
@@ -199,17 +199,17 @@ namespace LanbeFen.MainParamCtrls.Models
                 {             
                     case "0":
                         //short_time
-                        value = Convert.ToInt32(val) * 1000;
+                        value = int.TryParse(val, out int number) ? number * 1000 : 0;
                         ret = 1000 <= value && value <= (3600 * 1000 * 24) ? val : null;
                         break;
                     case "1":
                         //min_time
-                        value = Convert.ToInt32(val) * 1000 * 60;
+                        value = int.TryParse(val, out number) ? number * 1000 * 60 : 0;
                         ret = 1000 * 60 <= value && value <= (3600 * 1000 * 24) ? val : null;
                         break;
                     case "2":
                         //per_count
-                        value = Convert.ToInt32(val);
+                        value = int.TryParse(val, out number) ? number : 0;
                         ret = 500 <= value && value <= (3600 * 1000 * 24) ? val : null;
                         break;
                    
@@ -266,9 +266,9 @@ namespace LanbeFen.MainParamCtrls.Models
 
                         if (energySets.Count() > 0)
                         {
-                            // The energy condition is reset to the first set of the session, not
-                            // to the user's choice.
-                            Energcy = staticScanStopCriterianParam.strReachOnEnergySet = energySets[0].strEnergySetName;
+                            // The user's energy set is kept while the session holds it; otherwise
+                            // the first set of the session is taken.
+                            Energcy = staticScanStopCriterianParam.strReachOnEnergySet = energySets.Any(set => set.strEnergySetName == Energcy) ? Energcy : energySets[0].strEnergySetName;
                         }
                         else
                         {
