@@ -29,8 +29,8 @@ namespace NovelSPECTScanTOMOGatedActivity.Tests
                 NovelGatedParam.GatedTimeFrameType.HEART_BEAT_INTERVAL,
                 NovelGatedParam.GatedTimeFrameType.TIME_INTERVAL_REST,
                 NovelGatedParam.GatedTimeFrameType.TIME_INTERVAL_HEART_BEAT
-            }, model.EdatescanNumbers.Select(n => n.Value));
-            Assert.Equal("REST", model.EdatescanNumbers[0].Name);
+            }, model.TimeFrameTypes.Select(n => n.Value));
+            Assert.Equal("REST", model.TimeFrameTypes[0].Name);
         }
 
         [Fact]

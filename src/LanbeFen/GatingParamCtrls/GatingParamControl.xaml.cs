@@ -109,16 +109,16 @@ namespace LanbeFen.GatingParamCtrls
         /// </summary>
         public void Init()
         {
-            ScanSetting.Children.Remove(DoorSet);
+            ScanSetting.Children.Remove(GatingSet);
             ScanSetting.Children.Remove(HeartSet);
             ScanSetting.Children.Remove(PvcSetting);
-            ScanSetting.Children.Remove(JempInfo);
+            ScanSetting.Children.Remove(HeartbeatInfo);
 
             // The name is unregistered before the element gets its new parent; x:Name fields still
             // point at the same elements.
-            ScanSetting.UnregisterName("DoorSet");
-            NovelSetScanPanel doorsetpanel = new NovelSetScanPanel("门控信息", DoorSet);
-            ScanSetting.Children.Add(doorsetpanel);
+            ScanSetting.UnregisterName("GatingSet");
+            NovelSetScanPanel gatingsetpanel = new NovelSetScanPanel("门控信息", GatingSet);
+            ScanSetting.Children.Add(gatingsetpanel);
 
             ScanSetting.UnregisterName("HeartSet");
             NovelSetScanPanel heartsetpanel = new NovelSetScanPanel("心跳设置", HeartSet);
@@ -128,9 +128,9 @@ namespace LanbeFen.GatingParamCtrls
             NovelSetScanPanel pvcsetpanel = new NovelSetScanPanel("PVC设置", PvcSetting);
             ScanSetting.Children.Add(pvcsetpanel);
 
-            ScanSetting.UnregisterName("JempInfo");
-            NovelSetScanPanel jempinfo = new NovelSetScanPanel("心跳信息", JempInfo);
-            ScanSetting.Children.Add(jempinfo);
+            ScanSetting.UnregisterName("HeartbeatInfo");
+            NovelSetScanPanel heartbeatinfo = new NovelSetScanPanel("心跳信息", HeartbeatInfo);
+            ScanSetting.Children.Add(heartbeatinfo);
         }
 
         public string ParamControlName
@@ -448,7 +448,7 @@ namespace LanbeFen.GatingParamCtrls
         public double ParamHeight()
         {
             // The page height used for layout leaves out the heart-rate information section.
-            return this.ScanSetting.ActualHeight - JempInfo.ActualHeight;
+            return this.ScanSetting.ActualHeight - HeartbeatInfo.ActualHeight;
         }
     }
 }

@@ -16,14 +16,14 @@ namespace LanbeFen.GatingParamCtrls.ViewModel
 
         
 
-        public List<ScanNumber> EdatescanNumbers { get; set; } = new List<ScanNumber>();
+        public List<ScanNumber> TimeFrameTypes { get; set; } = new List<ScanNumber>();
 
         private bool isTimeSplit = false;
 
         public NovelGatingViewModule()
         {
-            BandeTimeFramtType();
-            BandeGatedFrameType();
+            BindTimeFrameType();
+            BindImagesPerCycle();
         }
 
         /// <summary>
@@ -42,9 +42,9 @@ namespace LanbeFen.GatingParamCtrls.ViewModel
             }
         }
         /// <summary>
-        /// Gatedtype
+        /// 帧数
         /// </summary>
-        public void BandeGatedFrameType()
+        public void BindImagesPerCycle()
         {
             ScanNumbers.Add(new ScanNumber { Name = "8", Value = 8 });
             ScanNumbers.Add(new ScanNumber { Name = "16", Value = 16 });
@@ -53,7 +53,7 @@ namespace LanbeFen.GatingParamCtrls.ViewModel
         /// <summary>
         /// 时间分配方式
         /// </summary>
-        public void BandeTimeFramtType()
+        public void BindTimeFrameType()
         {
             // The order is the index order of GatingParamControl's ScanTypeCombobox.
             foreach (NovelGatedParam.GatedTimeFrameType type in new[]
@@ -65,7 +65,7 @@ namespace LanbeFen.GatingParamCtrls.ViewModel
                 NovelGatedParam.GatedTimeFrameType.TIME_INTERVAL_HEART_BEAT
             })
             {
-                EdatescanNumbers.Add(new ScanNumber { Name = GetEnumDesc(type), Value = type });
+                TimeFrameTypes.Add(new ScanNumber { Name = GetEnumDesc(type), Value = type });
             }
         }
 
