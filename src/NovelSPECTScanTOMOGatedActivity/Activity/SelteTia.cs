@@ -329,9 +329,9 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
                             {
                                 for (int i = 0; i < scanImageController.CTScanScopeCount; i++)
                                 {
-                                    NovelCTSingleScanActivityParameter caliInfo1 = scanImageController.GetCTScanScopeTag(i) as NovelCTSingleScanActivityParameter;
+                                    NovelCTSingleScanActivityParameter ctScanScope = scanImageController.GetCTScanScopeTag(i) as NovelCTSingleScanActivityParameter;
 
-                                    scanImageController.GetCTScanScopeInBedScaleByTag(caliInfo1, ref ptx, ref pty);
+                                    scanImageController.GetCTScanScopeInBedScaleByTag(ctScanScope, ref ptx, ref pty);
 
                                     // One image panel per energy set, and each panel has two scout
                                     // controllers (index 0 and 1).
@@ -341,17 +341,17 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
                                         // it does not write its own position back to itself.
                                         if (imageController != _SPECTScanWidget.GetSPECTScanImagePanelAt(kk).GetScoutImageController(0))
                                         {
-                                            _SPECTScanWidget.GetSPECTScanImagePanelAt(kk).GetScoutImageController(0)?.SetCTScanScopeInBedScaleByTag(caliInfo1, ptx, pty);
+                                            _SPECTScanWidget.GetSPECTScanImagePanelAt(kk).GetScoutImageController(0)?.SetCTScanScopeInBedScaleByTag(ctScanScope, ptx, pty);
 
                                         }
                                         if (imageController != _SPECTScanWidget.GetSPECTScanImagePanelAt(kk).GetScoutImageController(1))
                                         {
-                                            _SPECTScanWidget.GetSPECTScanImagePanelAt(kk).GetScoutImageController(1)?.SetCTScanScopeInBedScaleByTag(caliInfo1, ptx, pty);
+                                            _SPECTScanWidget.GetSPECTScanImagePanelAt(kk).GetScoutImageController(1)?.SetCTScanScopeInBedScaleByTag(ctScanScope, ptx, pty);
 
                                         }
                                     }
 
-                                    cTScanCtrl.NovelCTProtocol.UpdateCTScanScopePosition(caliInfo1, ptx, pty);
+                                    cTScanCtrl.NovelCTProtocol.UpdateCTScanScopePosition(ctScanScope, ptx, pty);
                                 }
                             }
                             else
@@ -360,12 +360,12 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
                                 {
                                     // In CT mode only the selected CT protocol's scope is synced,
                                     // to the CT scout and the protocol list.
-                                    NovelCTSingleScanActivityParameter caliInfo1 = _SPECTScanWidget.CTPage.CTModel.CTProtocolList.SelectedProtocol as NovelCTSingleScanActivityParameter;
+                                    NovelCTSingleScanActivityParameter ctScanScope = _SPECTScanWidget.CTPage.CTModel.CTProtocolList.SelectedProtocol as NovelCTSingleScanActivityParameter;
 
-                                    scanImageController.GetCTScanScopeInBedScaleByTag(caliInfo1, ref ptx, ref pty);
+                                    scanImageController.GetCTScanScopeInBedScaleByTag(ctScanScope, ref ptx, ref pty);
 
-                                    _SPECTScanWidget.GetCTImagePanel().GetScoutImageController()?.SetCTScanScopeInBedScaleByTag(caliInfo1, ptx, pty);
-                                    _SPECTScanWidget.CTPage.CTModel.CTProtocolList.UpdateCTScanScopePosition(caliInfo1, ptx, pty);
+                                    _SPECTScanWidget.GetCTImagePanel().GetScoutImageController()?.SetCTScanScopeInBedScaleByTag(ctScanScope, ptx, pty);
+                                    _SPECTScanWidget.CTPage.CTModel.CTProtocolList.UpdateCTScanScopePosition(ctScanScope, ptx, pty);
                                 }
                             }
                         }
@@ -374,7 +374,6 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
             }
         }
 
-        private string position { get; set; }
         /// <summary>
         /// 接收总线的消息
         /// </summary>
@@ -404,51 +403,27 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
                             }
                             else if (info.EAxis == MotionAxis.t1MovingX)
                             {
-                                position = info.FPosition.ToString("r");
-                                if (position != null)
-                                {
-                                    this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.StartX = Convert.ToDouble(position);
-                                }
+                                this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.StartX = Convert.ToDouble(info.FPosition.ToString("r"));
                             }
                             else if (info.EAxis == MotionAxis.t1MovingY)
                             {
-                                position = info.FPosition.ToString("r");
-                                if (position != null)
-                                {
-                                    this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.StartY = Convert.ToDouble(position);
-                                }
+                                this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.StartY = Convert.ToDouble(info.FPosition.ToString("r"));
                             }
                             else if (info.EAxis == MotionAxis.t2MovingX)
                             {
-                                position = info.FPosition.ToString("r");
-                                if (position != null)
-                                {
-                                    this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.EndX = Convert.ToDouble(position);
-                                }
+                                this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.EndX = Convert.ToDouble(info.FPosition.ToString("r"));
                             }
                             else if (info.EAxis == MotionAxis.t2MovingY)
                             {
-                                position = info.FPosition.ToString("r");
-                                if (position != null)
-                                {
-                                    this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.EndY = Convert.ToDouble(position);
-                                }
+                                this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.EndY = Convert.ToDouble(info.FPosition.ToString("r"));
                             }
                             else if (info.EAxis == MotionAxis.t1RotateA)
                             {
-                                position = info.FPosition.ToString("r");
-                                if (position != null)
-                                {
-                                    this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.Angle1 = Convert.ToDouble(position);
-                                }
+                                this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.Angle1 = Convert.ToDouble(info.FPosition.ToString("r"));
                             }
                             else if (info.EAxis == MotionAxis.t2RotateA)
                             {
-                                position = info.FPosition.ToString("r");
-                                if (position != null)
-                                {
-                                    this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.Angle2 = Convert.ToDouble(position);
-                                }
+                                this.mainScanParamGateCtrl.GatedAcqMain.AcqPositionModel.Angle2 = Convert.ToDouble(info.FPosition.ToString("r"));
                             }
                             // Runs on the UI thread because bus messages arrive off it. One
                             // refresh is queued for each axis entry, and each one pushes the whole
@@ -648,9 +623,9 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
 
             // The controls are read back into SPECTScanParam before the XML is written, so the
             // file matches the screen. eScanType is always forced to this activity's type.
-            NovelGatedTomoScanStopCriteria param1 = SPECTScanParam.tomoStopCriteria as NovelGatedTomoScanStopCriteria;
+            NovelGatedTomoScanStopCriteria gatedStopCriteria = SPECTScanParam.tomoStopCriteria as NovelGatedTomoScanStopCriteria;
             mainScanParamGateCtrl.GatedAcqMain.GetParams(ref SPECTScanParam.locationScanParam,
-                                            ref SPECTScanParam.detectorImageParam, ref param1);
+                                            ref SPECTScanParam.detectorImageParam, ref gatedStopCriteria);
             this.advanceSettingControl.GetParams(ref this.SPECTScanParam.genenralScanParam);
             this.SPECTScanParam.genenralScanParam.eScanType = ScanActivityType;
             this.gatingParamControl.GetParams(ref this.SPECTScanParam.gatedParam);
@@ -756,9 +731,9 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
             {
                 this.mainScanParamGateCtrl.SetNovelSPECTScanWidget(this._SPECTScanWidget);
             }
-            NovelGatedTomoScanStopCriteria param1 = SPECTScanParam.tomoStopCriteria as NovelGatedTomoScanStopCriteria;
+            NovelGatedTomoScanStopCriteria gatedStopCriteria = SPECTScanParam.tomoStopCriteria as NovelGatedTomoScanStopCriteria;
             mainScanParamGateCtrl.GatedAcqMain.GetParams(ref SPECTScanParam.locationScanParam,
-                                            ref SPECTScanParam.detectorImageParam, ref param1);
+                                            ref SPECTScanParam.detectorImageParam, ref gatedStopCriteria);
             this.advanceSettingControl.GetParams(ref this.SPECTScanParam.genenralScanParam);
             //门控主线程修改值同时同步更新
             Application.Current.Dispatcher.Invoke(() =>
@@ -1511,15 +1486,15 @@ namespace NovelSPECTScanTOMOGatedActivity.Activity
         {
             // Copies the current scout pixels into NMPrewInstance as 16-bit data with high bit 15.
             // The instance is reused across starts, and the cast requires a NovelImageController.
-            NovelInstance Eins = ((NovelImageController)this._SPECTScanWidget.GetSPECTScanImagePanelAt(0).GetScoutImageController(0))
+            NovelInstance scoutInstance = ((NovelImageController)this._SPECTScanWidget.GetSPECTScanImagePanelAt(0).GetScoutImageController(0))
                .GetDrawingObject() as NovelInstance;
 
             if (NMPrewInstance == null)
                 NMPrewInstance = new NovelImageObjectNS.NovelInstance(Guid.NewGuid().ToString("N"), null);
 
-            NMPrewInstance.CreateImage<ushort>(Eins.Width, Eins.Height,
-                16, 16, 15, true, Eins.GetPixelData<ushort>(),
-              Eins.PixelSpacing, null, null, 1, 0);
+            NMPrewInstance.CreateImage<ushort>(scoutInstance.Width, scoutInstance.Height,
+                16, 16, 15, true, scoutInstance.GetPixelData<ushort>(),
+              scoutInstance.PixelSpacing, null, null, 1, 0);
 
             NMPrewInstance.ImageObjectMemoryMode = NovelImageObjectNS.NovelImageObject.ImageMemoryMode.OriginalHiRes;
             TOMOStart();
