@@ -54,7 +54,7 @@ namespace LanbeFen.MainParamCtrls.Models
         /// The offset is read once for the whole type and divided by 10 like the field of view. It
         /// widens the lower scan limit when scanning on the extender.
         /// </summary>
-        public static double SPECTBedMoveOffset = Convert.ToDouble(NovelMedicalPlatformConfig.Instance().GetConfigValueDouble(@"SystemConfig\ScanConfig\SPECTBedMoveOffset"))/10;
+        public static double SPECTBedMoveOffset = NovelMedicalPlatformConfig.Instance().GetConfigValueDouble(@"SystemConfig\ScanConfig\SPECTBedMoveOffset")/10;
         public Action<AcqPositionModel> PositionAction;
 
         private List<NovelValue> acqStartAngleSource;
@@ -401,9 +401,9 @@ namespace LanbeFen.MainParamCtrls.Models
         /// <summary>
         /// Get Acq Position params
         /// </summary>
-        public bool GetParams(ref NovelScanLocationParam StaticScanStopCriteria)
+        public bool GetParams(ref NovelScanLocationParam scanLocationParam)
         {
-            StaticScanStopCriteria.dStartingAngle = AcqStartAngle;
+            scanLocationParam.dStartingAngle = AcqStartAngle;
 
             if (PatientOrientationType != null)
             {
@@ -412,25 +412,25 @@ namespace LanbeFen.MainParamCtrls.Models
                 switch (Convert.ToInt32(PatientOrientationType))
                 {
                     case 0:
-                        StaticScanStopCriteria.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.Supine;
+                        scanLocationParam.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.Supine;
                         break;
                     case 1:
-                        StaticScanStopCriteria.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.Prone;
+                        scanLocationParam.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.Prone;
                         break;
                     case 2:
-                        StaticScanStopCriteria.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.FeetFirst;
+                        scanLocationParam.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.FeetFirst;
                         break;
                     case 3:
-                        StaticScanStopCriteria.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HeadFirst;
+                        scanLocationParam.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HeadFirst;
                         break;
                     case 4:
-                        StaticScanStopCriteria.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HFE;
+                        scanLocationParam.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HFE;
                         break;
                     case 5:
-                        StaticScanStopCriteria.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HFP;
+                        scanLocationParam.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HFP;
                         break;
                     case 6:
-                        StaticScanStopCriteria.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HFS;
+                        scanLocationParam.ePatientOrienType = NovelScanLocationParam.NovelPatientOrientationType.HFS;
                         break;
                     default:
                         break;
@@ -442,36 +442,36 @@ namespace LanbeFen.MainParamCtrls.Models
                 switch (Convert.ToInt32(PatientPositionType))
                 {
                     case 0:
-                        StaticScanStopCriteria.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Prone;
+                        scanLocationParam.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Prone;
                         break;
                     case 1:
-                        StaticScanStopCriteria.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Sitting;
+                        scanLocationParam.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Sitting;
                         break;
                     case 2:
-                        StaticScanStopCriteria.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Standing;
+                        scanLocationParam.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Standing;
                         break;
                     case 3:
-                        StaticScanStopCriteria.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Head;
+                        scanLocationParam.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Head;
                         break;
                     case 4:
-                        StaticScanStopCriteria.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Feet;
+                        scanLocationParam.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.Feet;
                         break;
                     case 5:
-                        StaticScanStopCriteria.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.HFL;
+                        scanLocationParam.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.HFL;
                         break;
                     case 6:
-                        StaticScanStopCriteria.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.HFR;
+                        scanLocationParam.ePatientPosType = NovelScanLocationParam.NovelPatientPositionType.HFR;
                         break;
                     default:
                         break;
                 }
             }
 
-            StaticScanStopCriteria.eDetectorMode = (NovelScanLocationParam.GantryDetectorMode)(DetectorMode);
+            scanLocationParam.eDetectorMode = (NovelScanLocationParam.GantryDetectorMode)(DetectorMode);
             // Contour tracing is only sent when its control is visible. A checked but hidden
             // option sends false.
-            StaticScanStopCriteria.bBodyContour = ContourTracingVisibility == Visibility.Visible ? IsContourTracing : false;
-            StaticScanStopCriteria.bScanOnExtender = IsScanOnExtenderEnable;
+            scanLocationParam.bBodyContour = ContourTracingVisibility == Visibility.Visible ? IsContourTracing : false;
+            scanLocationParam.bScanOnExtender = IsScanOnExtenderEnable;
 
             return true;
         }
@@ -479,18 +479,18 @@ namespace LanbeFen.MainParamCtrls.Models
         /// <summary>
         /// Set Acq Position params
         /// </summary>
-        public bool SetParams(NovelTomoScanStopCriteria StaticScanStopCriteria, NovelScanLocationParam scanLocationParam)
+        public bool SetParams(NovelTomoScanStopCriteria tomoStopCriteria, NovelScanLocationParam scanLocationParam)
         {
             TablePosition = scanLocationParam.nTableTraverse;
-            ScanDirection = Convert.ToInt32(StaticScanStopCriteria.strScanDirection);
+            ScanDirection = Convert.ToInt32(tomoStopCriteria.strScanDirection);
             // The protocol's FOV count is overwritten with 1 before it is copied, so the bed
             // number read back is always 1.
-            BedNumber = StaticScanStopCriteria.nNumberOfFOV_WB = 1;
-            OverlappingRange = StaticScanStopCriteria.nOverlapPixels4FOVs;
+            BedNumber = tomoStopCriteria.nNumberOfFOV_WB = 1;
+            OverlappingRange = tomoStopCriteria.nOverlapPixels4FOVs;
             
-            StartTablePosition = StaticScanStopCriteria.nStartScanPos.ToString() == "0" ? "0" : StaticScanStopCriteria.nStartScanPos.ToString();
+            StartTablePosition = tomoStopCriteria.nStartScanPos.ToString() == "0" ? "0" : tomoStopCriteria.nStartScanPos.ToString();
             // A stop position of 0 is shown as "40". A start position of 0 stays "0".
-            EndTablePosition = StaticScanStopCriteria.nStopScanPos.ToString() == "0" ? "40" : StaticScanStopCriteria.nStopScanPos.ToString();
+            EndTablePosition = tomoStopCriteria.nStopScanPos.ToString() == "0" ? "40" : tomoStopCriteria.nStopScanPos.ToString();
             DetectorMode = (int)scanLocationParam.eDetectorMode;
             AcqStartAngle = scanLocationParam.dStartingAngle;
 
