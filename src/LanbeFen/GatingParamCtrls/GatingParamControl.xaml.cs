@@ -290,7 +290,7 @@ namespace LanbeFen.GatingParamCtrls
             novelGatedParam.vecBpmWin.Add(item);
 
             novelGatedParam.nImagesPerCycle = Convert.ToInt32(ScanCombobox.SelectedValue);
-            switch (Convert.ToInt32(ScanTypeCombobox.SelectedIndex))
+            switch (ScanTypeCombobox.SelectedIndex)
             {
                 case 0:
                     novelGatedParam.eTimeFramtType = NovelGatedParam.GatedTimeFrameType.REST;

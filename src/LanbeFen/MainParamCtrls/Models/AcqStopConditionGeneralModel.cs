@@ -104,15 +104,15 @@ namespace LanbeFen.MainParamCtrls.Models
             set {
 
                 stopDateUnit = value;
-                // Unit "3" is hours, the only unit that accepts fractions, so NumberType 2 lets
-                // the input take decimals.
+                // Unit "3" is hours, the only unit that accepts fractions, so NumberType Decimal
+                // lets the input take decimals.
                 if (value == "3") 
                 {
-                    NumberType = 2;
+                    NumberType = (int)Utils.NumberType.Decimal;
                 }
                 else
                 {
-                    NumberType = 1;
+                    NumberType = (int)Utils.NumberType.Num;
                 }
                 OnPropertyChanged("StopDateUnit");
                 double vl = 0;
@@ -244,7 +244,7 @@ namespace LanbeFen.MainParamCtrls.Models
                     {
                         // The server expects milliseconds. A null StopTime skips this, so the
                         // previous total time is kept.
-                        staticScanStopCriterianParam.nTotalTime = TimeConvertToServer(StopDateUnit.ToString(), StopTime);
+                        staticScanStopCriterianParam.nTotalTime = TimeConvertToServer(StopDateUnit, StopTime);
                         staticScanStopCriterianParam.ndateUnit = Convert.ToInt32(StopDateUnit);
                     }
                 }
@@ -342,7 +342,6 @@ namespace LanbeFen.MainParamCtrls.Models
         /// </summary> 
         public void UpdateDetectorDataSource(int detectorValue)
         {
-            int value = detectorValue;
             ObservableCollection<NovelValue> oc = new ObservableCollection<NovelValue>();
             oc.Clear();
 
